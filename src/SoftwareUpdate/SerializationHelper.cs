@@ -24,6 +24,7 @@ namespace SoftwareUpdate
                     XmlSerializer formatter = new XmlSerializer(typeof(T));
                     formatter.Serialize(writer, t);
                 }
+                reflag = true;
             }
             catch (Exception e)
             {

@@ -89,6 +89,7 @@ namespace SoftwareUpdate
             }
             if (UpdateInfoUrl == "")
                 return rt;
+            UpdateAllInfo.AllUpdateInfoList = null;
             try
             {
                 SerializationHelper.DeSerializeXML<UpdateAllInfo>(UpdateInfoUrl);
