@@ -119,13 +119,13 @@ namespace SoftwareUpdate
         }
 
 
-        private bool CompareSoftWareVer(string softwaretVer, string updateSoftwareVer)
+        private bool CompareSoftWareVer(string softwareVer, string updateSoftwareVer)
         {
             bool rt = false;
-            if (softwaretVer.Trim() == "" || updateSoftwareVer.Trim() == "")
+            if (softwareVer.Trim() == "" || updateSoftwareVer.Trim() == "")
                 return rt;
 
-            string[] curver = softwaretVer.Split('.');
+            string[] curver = softwareVer.Split('.');
             string[] updatever = updateSoftwareVer.Split('.');
             if (curver.Length != updatever.Length)
                 return rt;
