@@ -40,9 +40,7 @@ namespace SoftwareUpdate
                     return "";
                 if (UpdateInfoList.Count == 0)
                     return "";
-                string rt = "";
-                rt = UpdateInfoList[0].ToString() + "\r\n\r\n" + rt;
-                return rt;
+                return UpdateInfoList[0].ToString() + "\r\n\r\n";
             }
         }
 
@@ -54,9 +52,7 @@ namespace SoftwareUpdate
                     return "";
                 if (UpdateInfoList.Count == 0)
                     return "";
-                string rt = "";
-                rt = UpdateInfoList[0].DownLoadFileUrl;
-                return rt;
+                return UpdateInfoList[0].DownLoadFileUrl;
             }
         }
 
