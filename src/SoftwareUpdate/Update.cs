@@ -100,13 +100,13 @@ namespace SoftwareUpdate
             if (UpdateAllInfo.AllUpdateInfoList == null || UpdateAllInfo.AllUpdateInfoList.Count==0)
                 return rt;
 
-            foreach (var all in UpdateAllInfo.AllUpdateInfoList)
+            foreach (var info in UpdateAllInfo.AllUpdateInfoList)
             { 
                    
-                  if(all.ShowThisUpdate&&CompareSoftWareVer(SoftWareVer,all.SoftwareVer))
+                  if(info.ShowThisUpdate&&CompareSoftWareVer(SoftWareVer,info.SoftwareVer))
                   {
                       rt=true;
-                      UpdateInfoList.Add(all);
+                      UpdateInfoList.Add(info);
                       
                   }
             }
